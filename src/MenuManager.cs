@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 public class MenuManager : MonoBehaviour
@@ -10,6 +11,14 @@ public class MenuManager : MonoBehaviour
 	// Use this for initialization
 	void Start () {
         _levelManager = GameObject.Find("LevelManager").GetComponent<LevelManager>();
+
+	    // Teams that were reached before show their logo, so they can be picked again.
+	    if (EncryptedPlayerPrefs.HasKey("Teams"))
+	    {
+	        teams = EncryptedPlayerPrefs.GetString("Teams");
+	        foreach (Team team in _levelManager.Levels.FindAll(k => teams.Split(',').Contains(k.TeamName)))
+	            levelMenuPanel.transform.Find(team.TeamName).GetChild(0).GetComponent<UISprite>().spriteName = team.LogoSpriteName;
+	    }
 	}
 	
     public void OpenURL()

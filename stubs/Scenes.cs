@@ -79,12 +79,12 @@ public static class Scenes
         Child(menu.soundButton, "icon").AddComponent<UISprite>();
 
         var player = new GameObject("Player") { tag = "Player" };
-        player.transform.position = new Vector3(0, -4f, 0);
         Box(player, 0.6f, 0.6f);
         player.AddComponent<TouchManager>().player = player.transform;
         GameObject range = Child(player, "Range");
         range.tag = "Range";
         Box(range, 2f, 2f);
+        player.transform.position = new Vector3(0, -4f, 0);
 
         var goal = new GameObject("Goal");
         goal.transform.position = new Vector3(0, 4.6f, 0);

@@ -17,9 +17,9 @@ public static class Scenes
     {
         return new List<Team>
         {
-            new Team { TeamName = "Lions", LogoSpriteName = "lions", StartPlayerCount = 3, FastPlayerCount = 1, EnemySpeed = 1f, Range = 1f },
-            new Team { TeamName = "Eagles", LogoSpriteName = "eagles", StartPlayerCount = 4, FastPlayerCount = 2, EnemySpeed = 1.5f, Range = 1f },
-            new Team { TeamName = "Wolves", LogoSpriteName = "wolves", StartPlayerCount = 5, FastPlayerCount = 3, EnemySpeed = 2f, Range = 1f },
+            new Team { TeamName = "Lions", LogoSpriteName = "lions", StartPlayerCount = 3, FastPlayerCount = 1, EnemySpeed = 1f },
+            new Team { TeamName = "Eagles", LogoSpriteName = "eagles", StartPlayerCount = 4, FastPlayerCount = 2, EnemySpeed = 1.5f },
+            new Team { TeamName = "Wolves", LogoSpriteName = "wolves", StartPlayerCount = 5, FastPlayerCount = 3, EnemySpeed = 2f },
         };
     }
 
@@ -152,7 +152,7 @@ public static class Scenes
     static void Background(string name)
     {
         var background = new GameObject(name);
-        background.AddComponent<SpriteRenderer>().sprite = new Sprite { name = "blank", bounds = new Bounds { size = new Vector3(4f, 8f, 0f) } };
+        background.AddComponent<SpriteRenderer>().sprite = new Sprite { bounds = new Bounds { size = new Vector3(4f, 8f, 0f) } };
         background.AddComponent<ResizeSprite>();
     }
 }

@@ -10,7 +10,7 @@ public class Finish : MonoBehaviour
         if (other.tag == "Player")
         {
             // Guarded by name so a second trigger entry does not spawn another goal effect.
-            if (GameObject.Find("Green") == null)
+            if (GameObject.Find("Green" + "(Clone)") == null)
                 Instantiate(Resources.Load("Green"), new Vector3(-1.1f, 3.52f, 0.0f), Quaternion.identity);
             TouchManager.start = false;
             TouchManager.win = true;

@@ -15,6 +15,10 @@ public class LevelManager : MonoBehaviour
         EncryptedPlayerPrefs.keys = new string[2];
         EncryptedPlayerPrefs.keys[0] = "YOUR_PREFS_KEY_1";
         EncryptedPlayerPrefs.keys[1] = "YOUR_PREFS_KEY_2";
+
+        // The copy kept from an earlier visit of the menu stays; this scene's copy goes.
+        if (FindObjectsOfType<LevelManager>().Length > 1)
+            Destroy(gameObject);
     }
 
 	// Use this for initialization

@@ -345,6 +345,8 @@ public class GameTests
         Assert.Equal("Level", Application.loadedLevelName);
         Assert.Same(kept, GameObject.Find("LevelManager").GetComponent<LevelManager>());
         Assert.Equal("Lions", kept.selectedTeam.TeamName);
+        Game.Do("click MainMenu", "click Play", "click OnTeamClick Lions");
+        Assert.Same(kept, Assert.Single(Object.FindObjectsOfType<LevelManager>()));
         Game.Do("key Escape");
         Assert.True(Engine.quit);
     }

@@ -71,7 +71,7 @@ public class GameManager : MonoBehaviour
         // spawning.
         if (hak == 0 && !entered)
         {
-            StartCoroutine(ponpon());
+            StartCoroutine(PlayIntro());
         }
         else
         {
@@ -100,7 +100,7 @@ public class GameManager : MonoBehaviour
     /// The loop always breaks after one pass, so this runs once: show the opponent label, pan the
     /// camera, then spawn.
     /// </summary>
-    IEnumerator ponpon()
+    IEnumerator PlayIntro()
     {
         while (true)
         {

@@ -59,7 +59,7 @@ public class GameMenuManager : MonoBehaviour
         {
             Instantiate(Resources.Load("cup_animasyon"));
             Instantiate(Resources.Load("Green"));
-            Invoke("asd", 0.5f);
+            Invoke("ShowGreen", 0.5f);
             buttonLabel.text = "congratulation!";
             finish = true;
         }
@@ -225,7 +225,7 @@ public class GameMenuManager : MonoBehaviour
         }
     }
 
-    void asd()
+    void ShowGreen()
     {
         Instantiate(Resources.Load("Green"));
     }

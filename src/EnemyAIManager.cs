@@ -10,7 +10,7 @@ public class EnemyAIManager : MonoBehaviour
     public float speed;
     private Rigidbody _rigidbody;
     private bool attack;
-    private bool descreaseSpeed;
+    private bool decreaseSpeed;
     private float firstSpeed;
     private float moveTime = 0.7f;
     public float speedValue;
@@ -67,12 +67,12 @@ public class EnemyAIManager : MonoBehaviour
                 _animator.SetBool("WalkFront", true);
                 _animator.SetBool("WalkBack", false);
 
-                if (!descreaseSpeed)
+                if (!decreaseSpeed)
                 {
                     // Applied once per pass above the player; the flag stops the 1.2x boost
                     // compounding every frame.
                     moveTime *= 1.2f;
-                    descreaseSpeed = true;
+                    decreaseSpeed = true;
                 }
             }
             else if (transform.position.y < player.transform.position.y && attack)
@@ -80,12 +80,12 @@ public class EnemyAIManager : MonoBehaviour
                 _animator.SetBool("WalkFront", false);
                 _animator.SetBool("WalkBack", true);
 
-                if (descreaseSpeed)
+                if (decreaseSpeed)
                 {
                     // Undoes the boost and more once the defender falls behind: 1.0 becomes 1.2,
                     // then 0.24 after this division.
                     moveTime /= 5f;
-                    descreaseSpeed = false;
+                    decreaseSpeed = false;
                 }
             }
 

@@ -39,7 +39,6 @@ public class GameManager : MonoBehaviour
     /// them.
     /// </summary>
     public static int health = 3;
-    private float x, y;
     public static int hak;
     public static float score;
     public static bool entered;
@@ -207,10 +206,8 @@ public class GameManager : MonoBehaviour
                     for (int i = 0; i < _selectedTeam.StartPlayerCount; i++)
                     {
                         var spawn = spawnAreas[temp].SpawnPointss[i];
-                        x = spawn.x;
-                        y = spawn.y;
                     
-                        var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(x, y, -1),
+                        var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(spawn.x, spawn.y, -1),
                             Quaternion.identity) as GameObject;
 
                         // Turning -180 about z makes the defenders' up axis point the other way,
@@ -254,10 +251,8 @@ public class GameManager : MonoBehaviour
                     for (int i = 0; i < _selectedTeam.StartPlayerCount; i++)
                     {
                         var spawn = spawnAreas[temp].SpawnPointss[i];
-                        x = spawn.x;
-                        y = spawn.y;
 
-                        var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(x, y, -1),
+                        var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(spawn.x, spawn.y, -1),
                             Quaternion.identity) as GameObject;
 
                         _enemy.transform.eulerAngles = new Vector3(0, 0, -180);
@@ -288,10 +283,8 @@ public class GameManager : MonoBehaviour
                     for (int i = 0; i < _selectedTeam.StartPlayerCount; i++)
                     {
                         var spawn = spawnAreas[temp].SpawnPointss[i];
-                        x = spawn.x;
-                        y = spawn.y;
 
-                        var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(x, y, -1),
+                        var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(spawn.x, spawn.y, -1),
                             Quaternion.identity) as GameObject;
 
                         _enemy.transform.eulerAngles = new Vector3(0, 0, -180);
@@ -322,10 +315,8 @@ public class GameManager : MonoBehaviour
                     for (int i = 0; i < _selectedTeam.StartPlayerCount; i++)
                     {
                         var spawn = spawnAreas[temp].SpawnPointss[i];
-                        x = spawn.x;
-                        y = spawn.y;
 
-                        var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(x, y, -1),
+                        var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(spawn.x, spawn.y, -1),
                             Quaternion.identity) as GameObject;
 
                         _enemy.transform.eulerAngles = new Vector3(0, 0, -180);
@@ -356,10 +347,8 @@ public class GameManager : MonoBehaviour
                     for (int i = 0; i < _selectedTeam.StartPlayerCount; i++)
                     {
                         var spawn = spawnAreas[temp].SpawnPointss[i];
-                        x = spawn.x;
-                        y = spawn.y;
 
-                        var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(x, y, -1),
+                        var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(spawn.x, spawn.y, -1),
                             Quaternion.identity) as GameObject;
 
                         _enemy.transform.eulerAngles = new Vector3(0, 0, -180);

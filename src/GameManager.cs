@@ -49,10 +49,10 @@ public class GameManager : MonoBehaviour
     private bool startScore = false;
     private bool scoreAdded = false;
 
-    private bool cameraPos = false;
+    private bool panCamera = false;
     
     private int enemyCount;
-    private int temp;
+    private int spawnAreaIndex;
 	// Use this for initialization
 	void Start ()
 	{
@@ -107,9 +107,9 @@ public class GameManager : MonoBehaviour
             vsLabel.text = "VS " + _levelManager.selectedTeam.TeamName.ToUpper() + " LEVEL " +
                            (_levelManager.Levels.IndexOf(_levelManager.Levels.Find(k => k.TeamName == _levelManager.selectedTeam.TeamName)) + 1);
             yield return new WaitForSeconds(2f);
-            cameraPos = true;
+            panCamera = true;
             yield return new WaitForSeconds(3f);
-            cameraPos = false;
+            panCamera = false;
             // Snaps back after the 3 second pan, since the Lerp may not have reached its target.
             Camera.main.transform.position = new Vector3(0,0,-10);
             foreach (GameObject obj in GameObject.FindGameObjectsWithTag("Destroy"))
@@ -166,7 +166,7 @@ public class GameManager : MonoBehaviour
             healthStatus.transform.GetChild(i).GetComponent<UISprite>().spriteName = "ball";
         }
 
-        if (cameraPos)
+        if (panCamera)
         {
             // The factor is only 1.0 * deltaTime, so the camera eases toward y 3.36 without
             // landing exactly on it.
@@ -202,10 +202,10 @@ public class GameManager : MonoBehaviour
             switch (hak)
             {
                 case 0:
-                    temp = Random.Range(0, spawnAreas.Count);
+                    spawnAreaIndex = Random.Range(0, spawnAreas.Count);
                     for (int i = 0; i < _selectedTeam.StartPlayerCount; i++)
                     {
-                        var spawn = spawnAreas[temp].SpawnPointss[i];
+                        var spawn = spawnAreas[spawnAreaIndex].SpawnPointss[i];
                     
                         var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(spawn.x, spawn.y, -1),
                             Quaternion.identity) as GameObject;
@@ -247,10 +247,10 @@ public class GameManager : MonoBehaviour
                     break;
 
                 case 1:
-                    temp = Random.Range(0, spawnAreas.Count);
+                    spawnAreaIndex = Random.Range(0, spawnAreas.Count);
                     for (int i = 0; i < _selectedTeam.StartPlayerCount; i++)
                     {
-                        var spawn = spawnAreas[temp].SpawnPointss[i];
+                        var spawn = spawnAreas[spawnAreaIndex].SpawnPointss[i];
 
                         var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(spawn.x, spawn.y, -1),
                             Quaternion.identity) as GameObject;
@@ -279,10 +279,10 @@ public class GameManager : MonoBehaviour
                     break;
 
                 case 2:
-                    temp = Random.Range(0, spawnAreas.Count);
+                    spawnAreaIndex = Random.Range(0, spawnAreas.Count);
                     for (int i = 0; i < _selectedTeam.StartPlayerCount; i++)
                     {
-                        var spawn = spawnAreas[temp].SpawnPointss[i];
+                        var spawn = spawnAreas[spawnAreaIndex].SpawnPointss[i];
 
                         var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(spawn.x, spawn.y, -1),
                             Quaternion.identity) as GameObject;
@@ -311,10 +311,10 @@ public class GameManager : MonoBehaviour
                     break;
 
                 case 3:
-                    temp = Random.Range(0, spawnAreas.Count);
+                    spawnAreaIndex = Random.Range(0, spawnAreas.Count);
                     for (int i = 0; i < _selectedTeam.StartPlayerCount; i++)
                     {
-                        var spawn = spawnAreas[temp].SpawnPointss[i];
+                        var spawn = spawnAreas[spawnAreaIndex].SpawnPointss[i];
 
                         var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(spawn.x, spawn.y, -1),
                             Quaternion.identity) as GameObject;
@@ -343,10 +343,10 @@ public class GameManager : MonoBehaviour
                     break;
 
                 case 4:
-                    temp = Random.Range(0, spawnAreas.Count);
+                    spawnAreaIndex = Random.Range(0, spawnAreas.Count);
                     for (int i = 0; i < _selectedTeam.StartPlayerCount; i++)
                     {
-                        var spawn = spawnAreas[temp].SpawnPointss[i];
+                        var spawn = spawnAreas[spawnAreaIndex].SpawnPointss[i];
 
                         var _enemy = Instantiate(Resources.Load(_selectedTeam.TeamName + "Enemy"), new Vector3(spawn.x, spawn.y, -1),
                             Quaternion.identity) as GameObject;

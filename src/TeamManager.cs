@@ -26,7 +26,7 @@ public class Team
     public int FastPlayerCount;
     public float EnemySpeed;
     /// <summary>
-    /// Range is not read in the code shown here.
+    /// Range is not read by any script.
     /// </summary>
     public float Range; 
 }
